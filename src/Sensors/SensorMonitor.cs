@@ -98,11 +98,13 @@ namespace Sensors
         }
 
         /// <summary>
-        /// Dispose only stops the timer. The counter is not released.
+        /// Dispose stops the timer and releases the counter.
         /// </summary>
         public void Dispose()
         {
             timer.Stop();
+            if (counter != null)
+                counter.Dispose();
         }
 
         public void OnPollTick(object e, EventArgs m)
