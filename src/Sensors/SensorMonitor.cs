@@ -10,11 +10,11 @@ namespace Sensors
         /// Each option string chooses a data source, either a performance counter or a device
         /// sensor id, along with a unit and a scaling rule.
         /// </summary>
-        public SensorMonitor(string e, GUI.MainWindow m)
+        public SensorMonitor(string option, GUI.MainWindow window)
         {
-            window = m;
+            this.window = window;
 
-            option = e;
+            this.option = option;
 
             window.StatusLabel.Content = EncodedStrings.Text12();
 
@@ -107,9 +107,9 @@ namespace Sensors
                 counter.Dispose();
         }
 
-        public void OnPollTick(object e, EventArgs m)
+        public void OnPollTick(object sender, EventArgs e)
         {
-            double j = 0;
+            double reading = 0;
 
             // An unmatched option leaves both sources unset. Every tick then shows the status text
             // and turns all lights off.
@@ -122,74 +122,74 @@ namespace Sensors
             }
 
             if (counter != null)
-                j = counter.NextValue();
+                reading = counter.NextValue();
             // When both sources are set, the device sensor is read second, so its value wins.
             if (deviceSensor != -1)
-                j = DeviceIo.es((uint)deviceSensor, 1500);
+                reading = DeviceIo.es((uint)deviceSensor, 1500);
 
             // These two options divide the raw counter value by 1024 (and by 1024 twice) before it
             // is shown and scaled.
             if (option == EncodedStrings.Text27())
-                j = j / 1024;
+                reading = reading / 1024;
 
             if (option == EncodedStrings.Text32())
-                j = j / 1024 / 1024;
+                reading = reading / 1024 / 1024;
 
-            window.StatusLabel.Content = string.Format(EncodedStrings.Text37(), j, unit);
+            window.StatusLabel.Content = string.Format(EncodedStrings.Text37(), reading, unit);
 
             if (scaleToPeak)
             {
                 // The peak only ever rises, so after a spike the same later reading lights fewer
                 // lights.
-                if (j > peak)
-                    peak = j;
+                if (reading > peak)
+                    peak = reading;
 
                 // Peak-scaled readings become a percentage of the highest value seen so far; with
                 // peak 90 and a reading of 45 this gives 50. A peak of 0 yields 0 rather than
                 // dividing by zero.
-                j = peak > 0 ? 100 / peak * j : 0;
+                reading = peak > 0 ? 100 / peak * reading : 0;
             }
             else
             {
-                if (j > 100)
-                    j = 100;
+                if (reading > 100)
+                    reading = 100;
             }
 
             // send our command to the device
-            SendLevel(0.01 * j);
+            SendLevel(0.01 * reading);
         }
 
-        private void SendLevel(double k)
+        private void SendLevel(double fraction)
         {
             // SendLevel rejects any fraction above 1. Percent readings are capped at 100, and
             // scaled ones never exceed their peak.
-            if (k > 1)
+            if (fraction > 1)
                 throw new Exception(EncodedStrings.Text38());
 
-            List<byte> l = new List<byte> { 0xFF, 0, 0 };
+            List<byte> color = new List<byte> { 0xFF, 0, 0 };
 
-            int wCount = 11;
+            int lightCount = 11;
 
-            // The fraction k in 0..1 sets how many of the 11 lights stay lit; k 0.5 gives
+            // The fraction in 0..1 sets how many of the 11 lights stay lit; 0.5 gives
             // Math.Round(5.5), which is 6 under banker's rounding, so lights 0 to 5 are lit.
-            double rVCount = Math.Round(wCount * k);
+            double litCount = Math.Round(lightCount * fraction);
 
-            for (byte i = 0; i < wCount; i++)
+            for (byte i = 0; i < lightCount; i++)
             {
                 // Light indices sent to the device start at 2, so the 11 lights map to 2 through
                 // 12.
-                byte j = (byte)(i + 2);
+                byte light = (byte)(i + 2);
 
                 // Once i passes the lit count, every later light gets all-zero bytes, so the bar
                 // fills from the first light.
-                if (i >= rVCount)
+                if (i >= litCount)
                 {
                     // once we've got our color, reset list
-                    l = new List<byte> { 0, 0, 0 };
+                    color = new List<byte> { 0, 0, 0 };
                 }
 
                 // A failed write stops the loop, so the lights after it keep their old state.
-                if (!(DeviceIo.es(GUI.MainWindow.LightState, j, l)))
+                if (!(DeviceIo.es(GUI.MainWindow.LightState, light, color)))
                 {
                     break;
                 }
