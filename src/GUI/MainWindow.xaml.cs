@@ -289,12 +289,7 @@ namespace GUI
 
         static MainWindow()
         {
-            DeviceIo.LightConfig config = default(DeviceIo.LightConfig);
-            config.ju = 34;
-            config.jv = 1;
-            config.jw = 150;
-            config.jx = 20;
-            LightState = config;
+            LightState = new DeviceIo.LightConfig { ju = 34, jv = 1, jw = 150, jx = 20 };
         }
     }
 }
